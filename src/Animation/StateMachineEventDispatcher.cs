@@ -1,0 +1,75 @@
+/*
+ * Forwards the animator's state callbacks to components that implement the matching handler
+ * interface, so ordinary components can react to them. Call<T> gathers receivers from the
+ * animator's own object, or from its whole child hierarchy when CallInChildren is set. It
+ * optionally adds receivers from the parents, then invokes the action on each one in list order.
+ */
+using Branevia.DataStructures;
+using UnityEngine;
+
+namespace Branevia.Animation
+{
+	public class StateMachineEventDispatcher : StateMachineBehaviour
+	{
+		public bool CallInChildren = false;
+		public bool CallInParents = false;
+
+		public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+			Call<IAnimatorStateEnterHandler>(animator, receiver => receiver.OnStateEnter(animator, stateInfo, layerIndex));
+		}
+
+		public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+			Call<IAnimatorStateExitHandler>(animator, receiver => receiver.OnStateExit(animator, stateInfo, layerIndex));
+		}
+
+		public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+			Call<IAnimatorStateUpdateHandler>(animator, receiver => receiver.OnStateUpdate(animator, stateInfo, layerIndex));
+		}
+
+		public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+			Call<IAnimatorStateMoveHandler>(animator, receiver => receiver.OnStateMove(animator, stateInfo, layerIndex));
+		}
+
+		public override void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+			Call<IAnimatorStateIKHandler>(animator, receiver => receiver.OnStateIK(animator, stateInfo, layerIndex));
+		}
+		private void Call<T>(Component animator, System.Action<T> action)
+		{
+			using (var _receivers = PooledList<T>.Get())
+			{
+				// The true argument includes components on inactive children.
+				if (CallInChildren)
+					animator.GetComponentsInChildren(true, _receivers);
+				else
+					animator.GetComponents(_receivers);
+
+				// GetComponentsInParent also returns the animator's own object, so Contains skips
+				// receivers already gathered. With both flags on, a handler on the animator's
+				// object is invoked once, not twice.
+				if (CallInParents)
+				{
+					using (var _parentReceivers = PooledList<T>.Get())
+					{
+						animator.GetComponentsInParent(true, _parentReceivers);
+
+						for (int i = 0; i < _parentReceivers.Count; i++)
+						{
+							if (!_receivers.Contains(_parentReceivers[i]))
+								_receivers.Add(_parentReceivers[i]);
+						}
+					}
+				}
+
+				for (int i = 0; i < _receivers.Count; i++)
+				{
+					action.Invoke(_receivers[i]);
+				}
+			}
+		}
+	}
+}

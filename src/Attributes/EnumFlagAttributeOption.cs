@@ -1,0 +1,8 @@
+namespace Branevia.Attributes
+{
+    public enum EnumFlagAttributeOption
+    {
+        Horizontal,
+        Vertical,
+    }
+}

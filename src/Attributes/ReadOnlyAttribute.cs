@@ -1,0 +1,5 @@
+using UnityEngine;
+
+namespace Branevia.Attributes {
+  public class ReadOnlyAttribute : PropertyAttribute {}
+}

@@ -1,0 +1,9 @@
+namespace Branevia.Messaging.Animation.Test
+{
+    public enum TestEnum
+    {
+        MessageA,
+        MessageB,
+        MessageC,
+    }
+}

@@ -15,7 +15,7 @@ using UnityEngine;
 
 namespace Branevia.Debugging
 {
-    public class DebugMessenger : SingletonResourceBehaviour<DebugMessenger>
+    public class DebugMessenger : SingletonResource<DebugMessenger>
     {
         /// <summary>
         /// One switch per category, matched to a requested id by exact, case-sensitive string

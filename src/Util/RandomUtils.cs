@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Branevia.Util
 {
-    public class RandomUtils
+    public static class RandomUtils
     {
         /// <summary>
         /// Returns random vector in the area covered by <see cref="Bounds"/>.
@@ -18,7 +18,7 @@ namespace Branevia.Util
         }
 
         public static T GetRandomItem<T>(
-            IList<T> list,
+            this IList<T> list,
             System.Predicate<T> condition = null)
         {
             //Standard checks

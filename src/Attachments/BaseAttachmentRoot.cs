@@ -206,10 +206,10 @@ namespace Branevia.Attachments
 			}
 
 			//enable objects in slot
-			foreach (var slotBound in GetComponentsInChildren<BaseAttachmentEnableInSlots<TSlot>>())
+			foreach (var slotBound in GetComponentsInChildren<BaseAttachmentEnableInSlots<TSlot>>(true))
 			{
-				// Without includeInactive only active children are visited; each stays active only
-				// if its list contains the chosen slot's type.
+				// Inactive children are visited too; each is active only if its list contains the
+				// chosen slot's type.
 				slotBound.gameObject.SetActive(slotBound.EnableInSlotTypes.Contains(targetSlot.SlotType));
 			}
 

@@ -43,10 +43,8 @@ namespace Branevia.Tests.Attachments
 			return root;
 		}
 
-		static void Near(Vector3 e, Vector3 a) { Assert.True((e - a).sqrMagnitude < 1e-6f, e + " != " + a); }
-
 		[Fact]
-		public void AttachesOnStartSoThePointLiesOnTheSlot()
+		public void AttachOnStartPutsThePointOnTheSlot()
 		{
 			var root = Sword(Kind.Hand);
 			var slot = AddSlot(Kind.Hand, Loc.Left, 1);
@@ -57,14 +55,14 @@ namespace Branevia.Tests.Attachments
 			Player.Frames(2);
 			Assert.Equal("pivot", root.transform.parent.name);
 			Assert.Same(slot.transform, root.transform.parent.parent);
-			Near(slot.transform.position, root.transform.GetChild(0).position);
+			Assert.True((slot.transform.position - root.transform.GetChild(0).position).sqrMagnitude < 1e-6f);
 			Assert.True(root.transform.GetChild(1).gameObject.activeSelf);
 			Assert.False(root.transform.GetChild(2).gameObject.activeSelf);
 			Assert.Equal(1, root.Attached);
 		}
 
 		[Fact]
-		public void ReattachReplacesThePivotAndDetachRemovesIt()
+		public void ReattachReplacesThePivotDetachDropsIt()
 		{
 			var root = Sword(Kind.Hand, Kind.Back);
 			AddSlot(Kind.Hand, Loc.Left, 1);

@@ -1,4 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
 
 namespace Branevia.Util
 {
@@ -39,10 +42,16 @@ namespace Branevia.Util
 
 		public static void SetIcon(GameObject obj, ELabelIcon labelIcon)
 		{
+#if UNITY_EDITOR
+			EditorGUIUtility.SetIconForObject(obj, (Texture2D)EditorGUIUtility.IconContent("sv_label_" + (int)labelIcon).image);
+#endif
 		}
 
 		public static void SetIcon(GameObject obj, EIcon icon)
 		{
+#if UNITY_EDITOR
+			EditorGUIUtility.SetIconForObject(obj, (Texture2D)EditorGUIUtility.IconContent("sv_icon_dot" + (int)icon + "_pix16_gizmo").image);
+#endif
 		}
 
 	}

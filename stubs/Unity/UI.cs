@@ -50,6 +50,7 @@ namespace UnityEngine
 	{
 		public string text;
 		public Texture image;
+		public static readonly GUIContent none = new GUIContent();
 		public GUIContent(string text = "") { this.text = text; }
 	}
 

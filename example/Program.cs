@@ -2,13 +2,17 @@
 // components are made for, runs some frames and lets the stand-in print what happens.
 using System;
 using System.Linq;
+using System.Reflection;
 using Branevia.Animation;
 using Branevia.Animation.Test;
+using Branevia.Attributes;
+using Branevia.Attributes.Test;
 using Branevia.Messaging;
 using Branevia.Messaging.Animation.Test;
 using Branevia.Plugins.Sound.Test;
 using Branevia.Sound;
 using Branevia.Util.Test;
+using UnityEditor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -96,5 +100,24 @@ internal static class Program
 		var copy = UnityEngine.Object.Instantiate(dictionaries);
 		copy.gameObject.SetActive(true);
 		Player.Frame();
+
+		Scene("AttributesTest in the inspector");
+		var attributes = new GameObject("Attributes").AddComponent<AttributesTest>();
+		var serialized = new SerializedObject(attributes);
+		GUI.Type("3");
+		GUI.Click("OptionB");
+		foreach (var field in typeof(AttributesTest).GetFields())
+			foreach (var attribute in field.GetCustomAttributes<PropertyAttribute>())
+			{
+				var drawerType = typeof(AffixAttribute).Assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<CustomPropertyDrawer>()?.type == attribute.GetType());
+				if (drawerType == null) continue;
+				var drawer = (PropertyDrawer)Activator.CreateInstance(drawerType);
+				drawer.attribute = attribute;
+				drawer.fieldInfo = field;
+				var property = serialized.FindProperty(field.Name);
+				var label = new GUIContent(property.displayName);
+				drawer.OnGUI(new Rect(0, 0, 400, drawer.GetPropertyHeight(property, label)), property, label);
+			}
+		Console.WriteLine("After typing 3 and clicking OptionB: PrefixField = " + attributes.PrefixField + ", HorizontalEnumFlags = " + attributes.HorizontalEnumFlags);
 	}
 }

@@ -119,27 +119,36 @@ namespace Branevia.Messaging
 		public LayerMask CollisionLayerMask;
 
 		/// <summary>
-		/// Each Unity physics callback sends its own configured message. The Collision or Collider
-		/// argument is not examined.
+		/// Each Unity physics callback sends its own configured message, but only when the other
+		/// object's layer is in CollisionLayerMask.
 		/// </summary>
 		public void OnCollisionEnter(Collision collision)
 		{
-			CheckDispatchMessage(MessageOnCollisionEnter);
+			if (IsInLayerMask(collision.gameObject))
+				CheckDispatchMessage(MessageOnCollisionEnter);
 		}
 
 		public void OnCollisionExit(Collision collision)
 		{
-			CheckDispatchMessage(MessageOnCollisionExit);
+			if (IsInLayerMask(collision.gameObject))
+				CheckDispatchMessage(MessageOnCollisionExit);
 		}
 
 		public void OnTriggerEnter(Collider other)
 		{
-			CheckDispatchMessage(MessageOnTriggerEnter);
+			if (IsInLayerMask(other.gameObject))
+				CheckDispatchMessage(MessageOnTriggerEnter);
 		}
 
 		public void OnTriggerExit(Collider other)
 		{
-			CheckDispatchMessage(MessageOnTriggerExit);
+			if (IsInLayerMask(other.gameObject))
+				CheckDispatchMessage(MessageOnTriggerExit);
+		}
+
+		private bool IsInLayerMask(GameObject other)
+		{
+			return (CollisionLayerMask.value & (1 << other.layer)) != 0;
 		}
 	}
 

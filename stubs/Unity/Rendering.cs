@@ -56,11 +56,13 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (sharedMaterial != null && !sharedMaterial.name.EndsWith(" (Instance)"))
-					sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
+				if (sharedMaterial != null && _ownMaterial != sharedMaterial)
+					sharedMaterial = _ownMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
 				return sharedMaterial;
 			}
 		}
+
+		Material _ownMaterial;
 	}
 
 	public class CanvasGroup : Behaviour

@@ -219,7 +219,7 @@ namespace Branevia.Sound
                         "[SoundGroup::GetRandomVariationInstance] Not enough instances for sound variation '{0}'",
                         variation.name);
                 }
-                return CreateVariationInstance(variation);
+                pool.Push(CreateVariationInstance(variation));
             }
 
             var variationInstance = pool.Pop();

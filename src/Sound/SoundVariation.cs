@@ -205,6 +205,7 @@ namespace Branevia.Sound
         {
             gameObject.SetActive(false);
 
+            _isFadingOff = false;
             _isFollowingTransform = false;
             _followTransform = null;
             transform.position = Vector3.zero;

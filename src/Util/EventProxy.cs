@@ -40,7 +40,7 @@ namespace Branevia.Util
 			{
 				lock (_mainThreadQueue)
 				{
-					while (_mainThreadQueue.Count > 0)
+					for (var count = _mainThreadQueue.Count; count > 0; count--)
 					{
 						InvokeLaterEntry entry = _mainThreadQueue.Dequeue();
 						if (entry.YieldInstruction == null)

@@ -11,11 +11,7 @@ namespace Branevia.Util
 		private static readonly List<GameObject> TemporaryObjects = new List<GameObject>();
 		private static void FindComponentsRecursive<T>(Transform root, List<T> result) where T : Component
 		{
-			T component =  root.GetComponent<T>();
-			if (component != null)
-			{
-				result.Add(component);
-			}
+			result.AddRange(root.GetComponents<T>());
 
 			for (int i = 0; i < root.childCount; i++)
 			{

@@ -17,12 +17,21 @@ namespace Branevia.Util
 		[SuppressMessage("ReSharper", "Unity.PerformanceCriticalCodeCoroutine")]
 		private IEnumerator PlayMoviesRoutine()
 		{
+			foreach (string filename in MovieFilenames)
+			{
+				Handheld.PlayFullScreenMovie(filename, BGColor, FullScreenMovieControlMode.CancelOnInput);
+				if (DisableObjectAfterStart != null)
+				{
+					DisableObjectAfterStart.SetActive(false);
+				}
+
+				yield return null;
+			}
+
 			if (EnableObjectAfterDone != null)
 			{
 				EnableObjectAfterDone.SetActive(true);
 			}
-
-			yield break;
 		}
 
 		public void Play()

@@ -41,6 +41,7 @@ namespace Branevia.Util
             
             //Create local variables;
             var currentThreshold = localArea;
+            var lastMatch = default(T);
 
             for(var i = 0; i < list.Count; i++)
             {
@@ -51,6 +52,7 @@ namespace Branevia.Util
                         return list[i];
                     }
 
+                    lastMatch = list[i];
                     currentThreshold += localArea;
                 }
                 else
@@ -60,8 +62,8 @@ namespace Branevia.Util
                 }
             }
 
-            //Return last one;
-            return list[list.Count - 1];
+            //Return last one that meets the condition;
+            return lastMatch;
         }
 
         public static int GetRandomIndexFromWeights(IList<float> weights)
@@ -79,15 +81,15 @@ namespace Branevia.Util
                 var val = weights[i];
                 if(rand < val)
                 {
-                    return returnValue;
+                    return i;
                 }
                 else
                 {
                     rand -= val;
-                    returnValue++;
+                    if(val > 0) returnValue = i;
                 }
             }
-            return 0;
+            return returnValue;
         }
 
         public static T GetRandomItemFromWeightedList<T>(IList<T> list, IList<float> weights)

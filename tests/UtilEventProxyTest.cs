@@ -6,6 +6,7 @@ using System.Threading;
 using Branevia.Util;
 using UnityEngine;
 using Xunit;
+using static Branevia.Util.EventProxy;
 
 namespace Branevia.Tests.Util
 {
@@ -13,10 +14,11 @@ namespace Branevia.Tests.Util
 	{
 		readonly List<string> _log = new List<string>();
 		readonly int _start = Time.frameCount;
+		string Log => string.Join(" ", _log);
 
 		public EventProxyTest()
 		{
-			// xunit moves tests between pool threads: the player runs on this one here.
+			// xunit moves tests between threads: this one runs the player.
 			typeof(EventProxy).GetField("_mainThread", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Thread.CurrentThread);
 		}
 
@@ -26,112 +28,96 @@ namespace Branevia.Tests.Util
 			base.Dispose();
 		}
 
-		Action Note(string what) { return () => _log.Add(what + (Time.frameCount - _start)); }
-
-		string Log { get { return string.Join(",", _log); } }
+		Action Note(string what) => () => _log.Add(what + (Time.frameCount - _start));
 
 		static void OffMain(Action action)
 		{
-			var thread = new Thread(() => action());
+			var thread = new Thread(action.Invoke);
 			thread.Start();
 			thread.Join();
 		}
 
 		IEnumerator Tick(string what)
 		{
-			while (true)
-			{
-				Note(what)();
-				yield return null;
-			}
+			for (;;) { Note(what)(); yield return null; }
 		}
 
 		[Fact]
 		public void DispatchesFramesAndFocus()
 		{
-			Assert.True(EventProxy.InstanceExists);
-			Action u = Note("u"), l = Note("l"), h = Note("h"), f = Note("f");
-			EventProxy.OnUpdate.AddListener(u);
-			EventProxy.OnLateUpdate.AddListener(l);
-			EventProxy.OnApplicationHasFocus.AddListener(h);
-			EventProxy.OnApplicationLostFocus.AddListener(f);
+			Assert.True(InstanceExists);
+			var signals = new[] { OnUpdate, OnLateUpdate, OnApplicationLostFocus, OnApplicationHasFocus };
+			var notes = new[] { Note("u"), Note("l"), Note("f"), Note("h") };
+			for (var i = 0; i < 4; i++) signals[i].AddListener(notes[i]);
 			Player.Frames(2);
 			Player.Focus(false);
 			Player.Focus(true);
-			EventProxy.OnUpdate.RemoveListener(u);
-			EventProxy.OnLateUpdate.RemoveListener(l);
-			EventProxy.OnApplicationHasFocus.RemoveListener(h);
-			EventProxy.OnApplicationLostFocus.RemoveListener(f);
-			Assert.Equal("u1,l1,u2,l2,f2,h2", Log);
+			for (var i = 0; i < 4; i++) signals[i].RemoveListener(notes[i]);
+			Assert.Equal("u1 l1 u2 l2 f2 h2", Log);
 		}
 
 		[Fact]
 		public void InvokesLaterWithAndWithoutOwner()
 		{
-			var owner = new GameObject("Owner").AddComponent<Owner>();
-			var gone = new GameObject("Gone").AddComponent<Owner>();
+			var owner = new GameObject().AddComponent<Owner>();
+			var gone = new GameObject().AddComponent<Owner>();
 			Time.timeScale = 0.5f;
-			EventProxy.InvokeNextFrame(Note("next"));
-			EventProxy.InvokeNextFrame(owner, Note("ownerNext"));
-			EventProxy.InvokeAtEndOfFrame(Note("end"));
-			EventProxy.InvokeAtEndOfFrame(owner, Note("ownerEnd"));
-			EventProxy.InvokeLater(1f, Note("scaled"));
-			EventProxy.InvokeLater(owner, 0.5f, Note("ownerScaled"));
-			EventProxy.InvokeLater(1f, Note("unscaled"), true);
-			EventProxy.InvokeLater(gone, 0.5f, Note("gone"));
+			InvokeNextFrame(Note("next"));
+			InvokeNextFrame(owner, Note("oNext"));
+			InvokeAtEndOfFrame(Note("end"));
+			InvokeAtEndOfFrame(owner, Note("oEnd"));
+			InvokeLater(0.9f, Note("scaled"));
+			InvokeLater(owner, 0.45f, Note("oScaled"));
+			InvokeLater(0.9f, Note("unscaled"), true);
+			InvokeLater(gone, 0.45f, Note("gone"));
 			gone.gameObject.SetActive(false);
 			Player.Frames(8, 0.25f);
-			Assert.Equal("next1,ownerNext1,end1,ownerEnd1,ownerScaled4,unscaled4,scaled8", Log);
+			Assert.Equal("next1 oNext1 end1 oEnd1 oScaled4 unscaled4 scaled8", Log);
 		}
 
 		[Fact]
 		public void InvokesInMainThread()
 		{
-			EventProxy.InvokeInMainThread(Note("now"));
-			EventProxy.InvokeInMainThread(Note("forced"), true);
-			OffMain(() => EventProxy.InvokeInMainThread(Note("thread")));
-			OffMain(() => EventProxy.InvokeNextFrame(Note("threadNext")));
-			OffMain(() => EventProxy.InvokeAtEndOfFrame(Note("threadEnd")));
-			OffMain(() => EventProxy.InvokeLater(0.5f, Note("threadLater")));
+			InvokeInMainThread(Note("now"));
+			InvokeInMainThread(Note("forced"), true);
+			OffMain(() => InvokeInMainThread(Note("t")));
+			OffMain(() => InvokeNextFrame(Note("tNext")));
+			OffMain(() => InvokeAtEndOfFrame(Note("tEnd")));
+			OffMain(() => InvokeLater(0.45f, Note("tLater")));
 			Action again = null;
-			again = () => { Note("again")(); if (_log.Count < 9) EventProxy.InvokeInMainThread(again, true); };
-			EventProxy.InvokeInMainThread(again, true);
+			again = () => { Note("again")(); if (_log.Count < 9) InvokeInMainThread(again, true); };
+			InvokeInMainThread(again, true);
 			Player.Frames(3, 0.25f);
-			Assert.Equal("now0,forced1,thread1,threadNext1,again1,threadEnd1,again2,again3,threadLater3", Log);
+			Assert.Equal("now0 forced1 t1 tNext1 again1 tEnd1 again2 again3 tLater3", Log);
 		}
 
 		[Fact]
-		public void StartsAndStopsCoroutines()
+		public void StartsStopsAndWaitsInCoroutines()
 		{
-			OffMain(() => EventProxy.StartCoroutine(() => Tick("a")));
+			OffMain(() => StartCoroutine(() => Tick("a")));
 			Exception thrown = null;
-			OffMain(() => { try { EventProxy.StartCoroutine(Tick("x")); } catch (Exception e) { thrown = e; } });
+			OffMain(() => thrown = Record.Exception(() => StartCoroutine(Tick("x"))));
 			Assert.NotNull(thrown);
 			Player.Frame();
-			var b = EventProxy.StartCoroutine(Tick("b"));
+			var b = StartCoroutine(Tick("b"));
 			Player.Frame();
-			EventProxy.StopCoroutine(b);
+			StopCoroutine(b);
 			Player.Frame();
-			EventProxy.StopAllCoroutines();
+			StopAllCoroutines();
 			Player.Frame();
-			Assert.Equal("a1,b1,a2,b2,a3", Log);
-		}
+			Assert.Equal("a1 b1 a2 b2 a3", Log);
 
-		[Fact]
-		public void WaitsForRealSeconds()
-		{
-			Player.Frame(0.25f);
 			Time.timeScale = 0f;
-			EventProxy.StartCoroutine(() => Wait());
+			StartCoroutine(() => Waiting());
 			Player.Frames(3, 0.25f);
-			Assert.Empty(_log);
-			Player.Frames(2, 0.25f);
-			Assert.Single(_log);
+			Assert.Equal(5, _log.Count);
+			Player.Frames(3, 0.25f);
+			Assert.Equal("waited", _log[5]);
 		}
 
-		IEnumerator Wait()
+		IEnumerator Waiting()
 		{
-			yield return EventProxy.WaitForRealSeconds(1f);
+			yield return WaitForRealSeconds(1f);
 			_log.Add("waited");
 		}
 

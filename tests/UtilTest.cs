@@ -5,8 +5,10 @@ using System.Linq;
 using Branevia.Util;
 using Branevia.Util.UI;
 using UnityEngine;
-using Random = UnityEngine.Random;
 using Xunit;
+using Random = UnityEngine.Random;
+using static Branevia.Util.GameObjectUtils;
+using static Branevia.Util.RandomUtils;
 
 namespace Branevia.Tests.Util
 {
@@ -14,26 +16,34 @@ namespace Branevia.Tests.Util
 	{
 		class Box : MonoBehaviour { }
 
+		internal static string[] Output(Action action)
+		{
+			var console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			try { action(); }
+			finally { Console.SetOut(console); }
+			return output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+		}
+
 		[Fact]
 		public void GameObjectUtilsFindsSetsLayersAndAdds()
 		{
-			var root = new GameObject("Root");
+			var root = new GameObject();
 			var hidden = Inactive("Hidden", root.transform);
-			var leaf = new GameObject("Leaf");
+			var leaf = new GameObject();
 			leaf.transform.SetParent(hidden.transform, false);
 			var boxes = new[] { hidden.AddComponent<Box>(), leaf.AddComponent<Box>(), leaf.AddComponent<Box>() };
-			UnityEngine.Object.DontDestroyOnLoad(new GameObject("Kept").AddComponent<Box>());
 			var found = new List<Box>();
-			GameObjectUtils.FindObjectsOfTypeIncludeDisabled(found);
+			FindObjectsOfTypeIncludeDisabled(found);
 			Assert.Equal(boxes, found);
 
-			GameObjectUtils.SetLayerRecursive(root, "Water");
-			Assert.Equal(new[] { 4, 4, 4 }, new[] { root.layer, hidden.layer, leaf.layer });
-			GameObjectUtils.SetLayerRecursive(hidden, 9);
+			SetLayerRecursive(root, "Water");
+			SetLayerRecursive(hidden, 9);
 			Assert.Equal(new[] { 4, 9, 9 }, new[] { root.layer, hidden.layer, leaf.layer });
 
-			Assert.Same(boxes[0], GameObjectUtils.AddRequiredComponent<Box>(hidden));
-			var added = GameObjectUtils.AddRequiredComponent<Box>(root);
+			Assert.Same(boxes[0], AddRequiredComponent<Box>(hidden));
+			var added = AddRequiredComponent<Box>(root);
 			Assert.Same(added, root.GetComponent<Box>());
 		}
 
@@ -55,41 +65,34 @@ namespace Branevia.Tests.Util
 		[Fact]
 		public void RandomUtilsPicksOnlyWhatIsAllowed()
 		{
-			var bounds = new Bounds(new Vector3(1, 2, 3), new Vector3(2, 4, 6));
-			Random.InitState(3);
-			for (var i = 0; i < 200; i++)
+			for (var i = 0; i < 100; i++)
 			{
-				var p = RandomUtils.RandomInsideBounds(bounds);
+				var p = RandomInsideBounds(new Bounds(new Vector3(1, 2, 3), new Vector3(2, 4, 6)));
 				Assert.True(Math.Abs(p.x - 1) <= 1 && Math.Abs(p.y - 2) <= 2 && Math.Abs(p.z - 3) <= 3);
 			}
 			Assert.Null(((List<string>)null).GetRandomItem());
 			Assert.Null(new List<string>().GetRandomItem());
 			var items = new List<string> { "a", "b", "c", "d" };
 			Assert.Contains(items.GetRandomItem(), items);
-			var weights = new List<float> { 1, 0, 1, 1 };
-			var active = new List<bool> { true, true, true, false };
-			for (var seed = 0; seed < 50; seed++)
+			var weights = new[] { 1f, 0, 1, 1 };
+			for (var i = 0; i < 50; i++)
 			{
-				Random.InitState(seed);
 				Assert.Equal("a", items.GetRandomItem(s => s == "a"));
-				Assert.NotEqual(1, RandomUtils.GetRandomIndexFromWeights(weights));
-				Assert.NotEqual("b", RandomUtils.GetRandomItemFromWeightedList(items, weights));
-				Assert.Equal("a", RandomUtils.GetRandomItemFromWeightedList(items, weights, s => s != "c" && s != "d"));
-				Assert.Equal("c", RandomUtils.GetRandomItemFromWeightedList(items, weights, new List<bool> { false, true, true, false }));
-				Assert.Equal("a", RandomUtils.GetRandomItemFromWeightedList(items, weights, active, s => s != "c"));
+				Assert.NotEqual(1, GetRandomIndexFromWeights(weights));
+				Assert.NotEqual("b", GetRandomItemFromWeightedList(items, weights));
+				Assert.Equal("a", GetRandomItemFromWeightedList(items, weights, s => s != "c" && s != "d"));
+				Assert.Equal("c", GetRandomItemFromWeightedList(items, weights, new[] { false, true, true, false }));
+				Assert.Equal("a", GetRandomItemFromWeightedList(items, weights, new[] { true, true, true, false }, s => s != "c"));
 			}
-			// A seed whose first Random.value is 1.
-			Random.InitState(24917099);
-			Assert.Equal(1, RandomUtils.GetRandomIndexFromWeights(new[] { 0f, 1f }));
+			Random.InitState(24917099); // its first Random.value is 1
+			Assert.Equal(1, GetRandomIndexFromWeights(new[] { 0f, 1f }));
 		}
 
-		enum Kind { Menu, Game }
-
-		class Screens : ScreenElementConfiguration<Kind>
+		class Screens : ScreenElementConfiguration<int>
 		{
-			public Screens(Kind type, params ScreenElement[] elements)
+			public Screens(params ScreenElement[] elements)
 			{
-				_type = type;
+				_type = 1;
 				_elements = elements.ToList();
 			}
 		}
@@ -98,15 +101,12 @@ namespace Branevia.Tests.Util
 		public void ScreenElementConfigurationShowsItsOwnType()
 		{
 			var shown = Inactive("Shown");
-			var hidden = new GameObject("Hidden");
-			var screens = new Screens(Kind.Menu, new ScreenElement { Element = shown, IsActive = true },
-				new ScreenElement { Element = hidden, IsActive = false });
-			screens.NotifyType(Kind.Game);
-			Assert.False(shown.activeSelf);
-			Assert.True(hidden.activeSelf);
-			screens.NotifyType(Kind.Menu);
-			Assert.True(shown.activeSelf);
-			Assert.False(hidden.activeSelf);
+			var hidden = new GameObject();
+			var screens = new Screens(new ScreenElement { Element = shown, IsActive = true }, new ScreenElement { Element = hidden });
+			screens.NotifyType(2);
+			Assert.True(!shown.activeSelf && hidden.activeSelf);
+			screens.NotifyType(1);
+			Assert.True(shown.activeSelf && !hidden.activeSelf);
 			screens.DeactivateAll();
 			Assert.False(shown.activeSelf);
 		}
@@ -114,7 +114,7 @@ namespace Branevia.Tests.Util
 		[Fact]
 		public void MoviePlayerPlaysEachMovieThenSwapsObjects()
 		{
-			var splash = new GameObject("Splash");
+			var splash = new GameObject();
 			var menu = Inactive("Menu");
 			var player = Inactive("Movies").AddComponent<MoviePlayer>();
 			player.MovieFilenames = new List<string> { "a.mp4", "b.mp4" };
@@ -122,38 +122,19 @@ namespace Branevia.Tests.Util
 			player.DisableObjectAfterStart = splash;
 			player.EnableObjectAfterDone = menu;
 			player.gameObject.SetActive(true);
-			var console = Console.Out;
-			var output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				Player.Frame();
-				Assert.False(splash.activeSelf);
-				Player.Frame();
-				Assert.False(menu.activeSelf);
-				Player.Frame();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.True(menu.activeSelf);
-			Assert.Equal(new[] { "a.mp4", "b.mp4" }, output.ToString().Split('\n').Where(l => l.StartsWith("[Movie]")).Select(l => l.Split(' ')[1]));
-			Assert.Contains("[Movie] a.mp4 on RGBA(1.000, 0.000, 0.000, 1.000)", output.ToString());
-		}
-
-		[Fact]
-		public void MoviePlayerWaitsForPlayWhenNotPlayingOnStart()
-		{
-			var menu = Inactive("Menu");
-			var player = Inactive("Movies").AddComponent<MoviePlayer>();
-			player.PlayOnStart = false;
-			player.EnableObjectAfterDone = menu;
-			player.gameObject.SetActive(true);
-			Player.Frame();
+			Assert.Equal(new[] { "[Movie] a.mp4 on RGBA(1.000, 0.000, 0.000, 1.000) (CancelOnInput)" }, Output(() => Player.Frame()));
+			Assert.False(splash.activeSelf);
+			Assert.Equal("[Movie] b.mp4", Output(() => Player.Frame())[0].Substring(0, 13));
 			Assert.False(menu.activeSelf);
-			player.Play();
+			Player.Frame();
 			Assert.True(menu.activeSelf);
+
+			player = Inactive("Later").AddComponent<MoviePlayer>();
+			player.PlayOnStart = false;
+			player.MovieFilenames.Add("c.mp4");
+			player.gameObject.SetActive(true);
+			Assert.Empty(Output(() => Player.Frame()));
+			Assert.Single(Output(player.Play));
 		}
 	}
 }

@@ -28,16 +28,16 @@ namespace Branevia.Tests.Components
 		public void RotationsHoldUnderARotatingParent()
 		{
 			var parent = new GameObject("parent").transform;
-			parent.rotation = Quaternion.Euler(0, 30, 0);
+			parent.rotation = Quaternion.Euler(new Vector3(0, 30, 0));
 			var force = Child<ForceGlobalRotation>(parent);
 			force.Rotation = new Vector3(0, 90, 0);
 			var keep = Child<KeepGlobalRotation>(parent);
 			force.gameObject.SetActive(true);
 			keep.gameObject.SetActive(true);
-			parent.rotation = Quaternion.Euler(10, 45, 0);
+			parent.rotation = Quaternion.Euler(new Vector3(10, 45, 0));
 			Player.Frame();
-			Near(Quaternion.Euler(0, 90, 0), force.transform.rotation);
-			Near(Quaternion.Euler(0, 30, 0), keep.transform.rotation);
+			Near(Quaternion.Euler(new Vector3(0, 90, 0)), force.transform.rotation);
+			Near(Quaternion.Euler(new Vector3(0, 30, 0)), keep.transform.rotation);
 		}
 
 		[Fact]

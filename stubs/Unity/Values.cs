@@ -62,7 +62,6 @@ namespace UnityEngine
 
 		/// <summary>Rotates z degrees around z, then x around x, then y around y, as the engine does.</summary>
 		public static Quaternion Euler(Vector3 euler) { return Axis(euler.y, 0, 1, 0) * Axis(euler.x, 1, 0, 0) * Axis(euler.z, 0, 0, 1); }
-		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 
 		public static Quaternion LookRotation(Vector3 forward)
 		{

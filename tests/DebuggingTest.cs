@@ -19,7 +19,7 @@ namespace Branevia.Tests.Debugging
 			messenger.gameObject.SetActive(true);
 			Assert.True(D.CheckDebugActivation("On"));
 			Assert.False(D.CheckDebugActivation(new GameObject().AddComponent<Sender>()));
-			Assert.True(D.CheckDebugActivation("Sender"));
+			Assert.False(D.CheckDebugActivation("Sender"));
 			messenger.DebugSettings[0].Active = false;
 			Assert.False(D.CheckDebugActivation("On"));
 			Object.DestroyImmediate(messenger.gameObject);

@@ -154,6 +154,9 @@ namespace Branevia.Tests.Sound
 		{
 			Group("n", 1, (g, v) => g.MaxCountPerFrame = 2);
 			Group("c", 1, (g, v) => g.CooldownTime = .5f);
+			Group("v", 1, (g, v) => v[0].MaxCountPerFrame = 1);
+			DoctorAudio.Play2D("v").Stop();
+			Assert.False(DoctorAudio.Play2D("v").IsPlaying);
 			Assert.True(DoctorAudio.Play2D("n").IsPlaying && DoctorAudio.Play2D("n").IsPlaying);
 			Assert.False(DoctorAudio.Play2D("n").IsPlaying);
 			Player.Frame(1);
@@ -328,7 +331,7 @@ namespace Branevia.Tests.Sound
 			s.clip = Clip("l", .5f);
 			s.Play();
 			var loud = SoundLevelReader.GetCurrentOutputLevelDb();
-			Assert.Equal(-1f, quiet, 3);
+			Assert.Equal(-20f, quiet, 3);
 			Assert.True(silence < quiet && quiet < loud);
 		}
 

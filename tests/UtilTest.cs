@@ -84,6 +84,7 @@ namespace Branevia.Tests.Util
 				Assert.Equal("c", GetRandomItemFromWeightedList(items, weights, new[] { false, true, true, false }));
 				Assert.Equal("a", GetRandomItemFromWeightedList(items, weights, new[] { true, true, true, false }, s => s != "c"));
 			}
+			Assert.InRange(Enumerable.Range(0, 300).Count(i => items.GetRandomItem(s => s != "a") == "b"), 80, 120);
 			Random.InitState(24917099); // its first Random.value is 1
 			Assert.Equal(1, GetRandomIndexFromWeights(new[] { 0f, 1f }));
 		}

@@ -121,6 +121,8 @@ namespace Branevia.Attachments
 		public bool Attach(Transform root, bool allowFailure = false)
 		{
 			TargetRoot = root;
+			if (TargetRoot == null)
+				return false;
 
 			UpdateTarget();
 			UpdatePoints();
@@ -168,10 +170,18 @@ namespace Branevia.Attachments
 		public void Attach(BaseAttachmentSlot<TSlot, TLocation> targetSlot, BaseAttachmentPoint<TSlot> attachmentPoint)
 		{
 			// Keeps one pivot per attachment by destroying the previous one before making a new
-			// one under the slot.
+			// one under the slot; outside play mode it goes at once, after this object leaves it.
 			if (_cachedPivot != null)
 			{
-				Destroy(_cachedPivot.gameObject);
+				transform.SetParent(null, false);
+				if (Application.isPlaying)
+				{
+					Destroy(_cachedPivot.gameObject);
+				}
+				else
+				{
+					DestroyImmediate(_cachedPivot.gameObject);
+				}
 				_cachedPivot = null;
 			}
 			var newPivot = new GameObject("pivot").transform;
@@ -219,6 +229,8 @@ namespace Branevia.Attachments
 		public void Detach()
 		{
 			var pivot = transform.parent;
+			if (pivot == null)
+				return;
 
 			transform.SetParent(null, false);
 

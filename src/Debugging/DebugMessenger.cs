@@ -92,8 +92,8 @@ namespace Branevia.Debugging
 
         /// <summary>
         /// Trace for an id not yet in the list: the loop finds nothing, an entry with Active set to
-        /// true is appended, and this call returns false; a second call for the same id finds that
-        /// entry and returns true unless its Active flag was cleared in between.
+        /// false is appended, and this call returns false; later calls for the same id find that
+        /// entry and return false until its Active flag is set.
         /// </summary>
         public static bool CheckDebugActivation(string debugId)
         {
@@ -116,7 +116,7 @@ namespace Branevia.Debugging
             element = new DebugSetting
             {
                 DebugId = debugId,
-                Active = true,
+                Active = false,
             };
             _instance.DebugSettings.Add(element);
             return false;

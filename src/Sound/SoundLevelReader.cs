@@ -15,7 +15,7 @@ namespace Branevia.Sound
                 analyzedLevel += Buffer[iii]*Buffer[iii];
             }
             analyzedLevel /= Buffer.Length;
-            return Mathf.Log10(Mathf.Sqrt(analyzedLevel));
+            return 20f*Mathf.Log10(Mathf.Sqrt(analyzedLevel));
         }
     }
 }

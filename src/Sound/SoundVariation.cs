@@ -31,7 +31,7 @@ namespace Branevia.Sound
 
         private bool _isFadingOff;
         private float _fadeOffVolumeStep;
-        private readonly PlayCountHelper _playCountHelper;
+        private PlayCountHelper _playCountHelper;
 
         public float AudioLength
         {
@@ -59,6 +59,7 @@ namespace Branevia.Sound
         internal void Initialize(SoundGroup parentSoundGroup)
         {
             _parentSoundGroup = parentSoundGroup;
+            _playCountHelper = new PlayCountHelper(MaxCountPerFrame);
 
             if (MinVolume > MaxVolume)
             {
@@ -78,7 +79,10 @@ namespace Branevia.Sound
         internal void Play(bool repeat, Action<AudioSource> playBehaviour)
         {
             if (!_playCountHelper.CheckPlayCount())
+            {
+                FinishPlaying();
                 return;
+            }
 
             PlayVariation(repeat, playBehaviour);
         }
@@ -86,7 +90,10 @@ namespace Branevia.Sound
         internal void Play(bool repeat, float delay)
         {
             if (!_playCountHelper.CheckPlayCount())
+            {
+                FinishPlaying();
                 return;
+            }
 
             PlayVariation(repeat, delay);
         }
@@ -94,7 +101,10 @@ namespace Branevia.Sound
         internal void Play(Vector3 position, bool repeat, float delay)
         {
             if (!_playCountHelper.CheckPlayCount())
+            {
+                FinishPlaying();
                 return;
+            }
 
             transform.position = position;
             PlayVariation(repeat, delay);
@@ -103,7 +113,10 @@ namespace Branevia.Sound
         internal void Play(Transform follow, bool repeat, float delay)
         {
             if (!_playCountHelper.CheckPlayCount())
+            {
+                FinishPlaying();
                 return;
+            }
 
             _isFollowingTransform = true;
             _followTransform = follow;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Branevia.Util
@@ -36,8 +37,8 @@ namespace Branevia.Util
             //Compute random threshold.
             var globalThreshold = Random.value;
 
-            //Compute local threshold.
-            var localArea = 1f/list.Count;
+            //Compute local threshold, shared by the items that meet the condition.
+            var localArea = 1f/list.Count(item => condition(item));
             
             //Create local variables;
             var currentThreshold = localArea;
@@ -54,11 +55,6 @@ namespace Branevia.Util
 
                     lastMatch = list[i];
                     currentThreshold += localArea;
-                }
-                else
-                {
-                    //Recalculate threshold.
-                    globalThreshold -= localArea;
                 }
             }
 

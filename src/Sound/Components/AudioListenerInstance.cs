@@ -44,6 +44,7 @@ namespace Branevia.Sound.Components
 
         public void OnDisable()
         {
+            _listener.enabled = false;
             RemoveFromList();
         }
 

@@ -20,9 +20,10 @@ namespace Branevia.Messaging.Animation.Test
             GUILayout.EndHorizontal();
             _inputText = GUILayout.TextField(_inputText);
 
-            if ( GUILayout.Button("Send message") )
+            int param;
+            if ( GUILayout.Button("Send message") && int.TryParse(_inputText, out param) )
             {
-                MessageRouter.RaiseMessage<TestEnum, int>(MessageToSend, int.Parse(_inputText));
+                MessageRouter.RaiseMessage<TestEnum, int>(MessageToSend, param);
             }
 
             GUILayout.EndVertical();

@@ -78,33 +78,24 @@ namespace Branevia.Sound
 
         internal void Play(bool repeat, Action<AudioSource> playBehaviour)
         {
-            if (!_playCountHelper.CheckPlayCount())
-            {
-                FinishPlaying();
+            if (!CheckPlayCount())
                 return;
-            }
 
             PlayVariation(repeat, playBehaviour);
         }
 
         internal void Play(bool repeat, float delay)
         {
-            if (!_playCountHelper.CheckPlayCount())
-            {
-                FinishPlaying();
+            if (!CheckPlayCount())
                 return;
-            }
 
             PlayVariation(repeat, delay);
         }
 
         internal void Play(Vector3 position, bool repeat, float delay)
         {
-            if (!_playCountHelper.CheckPlayCount())
-            {
-                FinishPlaying();
+            if (!CheckPlayCount())
                 return;
-            }
 
             transform.position = position;
             PlayVariation(repeat, delay);
@@ -112,17 +103,24 @@ namespace Branevia.Sound
 
         internal void Play(Transform follow, bool repeat, float delay)
         {
-            if (!_playCountHelper.CheckPlayCount())
-            {
-                FinishPlaying();
+            if (!CheckPlayCount())
                 return;
-            }
 
             _isFollowingTransform = true;
             _followTransform = follow;
 
             transform.position = follow.position;
             PlayVariation(repeat, delay);
+        }
+
+        private bool CheckPlayCount()
+        {
+            if (_playCountHelper.CheckPlayCount())
+                return true;
+
+            // A refused play hands the instance straight back to its group's pool.
+            FinishPlaying();
+            return false;
         }
 
         internal void Stop()

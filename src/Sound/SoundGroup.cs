@@ -182,7 +182,7 @@ namespace Branevia.Sound
 
         private SoundVariation CreateVariationInstance(SoundVariation variation)
         {
-            var instance = (SoundVariation) Instantiate(variation);
+            var instance = Instantiate(variation);
             instance.gameObject.name = variation.name;
             instance.transform.SetParent(transform, false);
             instance.transform.position = Vector3.zero;

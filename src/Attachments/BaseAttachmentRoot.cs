@@ -138,14 +138,14 @@ namespace Branevia.Attachments
 
 			// Collects the slots whose IsOccupied is false; a null pick below is treated as no
 			// free slot.
-			var occupiedSlots = new List<BaseAttachmentSlot<TSlot, TLocation>>();
+			var freeSlots = new List<BaseAttachmentSlot<TSlot, TLocation>>();
 
 			foreach (var slot in _targetSlots[TargetLocation])
 			{
 				if (!slot.IsOccupied)
-					occupiedSlots.Add(slot);
+					freeSlots.Add(slot);
 			}
-			var targetSlot = occupiedSlots.GetRandomItem();
+			var targetSlot = freeSlots.GetRandomItem();
 			if (targetSlot == null)
 			{
 				if (!allowFailure)

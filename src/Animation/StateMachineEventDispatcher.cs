@@ -40,34 +40,34 @@ namespace Branevia.Animation
 		}
 		private void Call<T>(Component animator, System.Action<T> action)
 		{
-			using (var _receivers = PooledList<T>.Get())
+			using (var receivers = PooledList<T>.Get())
 			{
 				// The true argument includes components on inactive children.
 				if (CallInChildren)
-					animator.GetComponentsInChildren(true, _receivers);
+					animator.GetComponentsInChildren(true, receivers);
 				else
-					animator.GetComponents(_receivers);
+					animator.GetComponents(receivers);
 
 				// GetComponentsInParent also returns the animator's own object, so Contains skips
 				// receivers already gathered. With both flags on, a handler on the animator's
 				// object is invoked once, not twice.
 				if (CallInParents)
 				{
-					using (var _parentReceivers = PooledList<T>.Get())
+					using (var parentReceivers = PooledList<T>.Get())
 					{
-						animator.GetComponentsInParent(true, _parentReceivers);
+						animator.GetComponentsInParent(true, parentReceivers);
 
-						for (int i = 0; i < _parentReceivers.Count; i++)
+						for (int i = 0; i < parentReceivers.Count; i++)
 						{
-							if (!_receivers.Contains(_parentReceivers[i]))
-								_receivers.Add(_parentReceivers[i]);
+							if (!receivers.Contains(parentReceivers[i]))
+								receivers.Add(parentReceivers[i]);
 						}
 					}
 				}
 
-				for (int i = 0; i < _receivers.Count; i++)
+				for (int i = 0; i < receivers.Count; i++)
 				{
-					action.Invoke(_receivers[i]);
+					action.Invoke(receivers[i]);
 				}
 			}
 		}

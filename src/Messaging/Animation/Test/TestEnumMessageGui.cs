@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Branevia.Messaging.Animation.Test;
 
 namespace Branevia.Messaging.Animation.Test
 {

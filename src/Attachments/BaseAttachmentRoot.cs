@@ -170,18 +170,10 @@ namespace Branevia.Attachments
 		public void Attach(BaseAttachmentSlot<TSlot, TLocation> targetSlot, BaseAttachmentPoint<TSlot> attachmentPoint)
 		{
 			// Keeps one pivot per attachment by destroying the previous one before making a new
-			// one under the slot; outside play mode it goes at once, after this object leaves it.
+			// one under the slot.
 			if (_cachedPivot != null)
 			{
-				transform.SetParent(null, false);
-				if (Application.isPlaying)
-				{
-					Destroy(_cachedPivot.gameObject);
-				}
-				else
-				{
-					DestroyImmediate(_cachedPivot.gameObject);
-				}
+				RemovePivot(_cachedPivot);
 				_cachedPivot = null;
 			}
 			var newPivot = new GameObject("pivot").transform;
@@ -232,6 +224,14 @@ namespace Branevia.Attachments
 			if (pivot == null)
 				return;
 
+			RemovePivot(pivot);
+		}
+
+		/// <summary>
+		/// Takes this object out of the pivot first, so it is not destroyed with it.
+		/// </summary>
+		private void RemovePivot(Transform pivot)
+		{
 			transform.SetParent(null, false);
 
 			// Destroy is not allowed outside play mode, so the pivot goes through DestroyImmediate

@@ -21,11 +21,6 @@ namespace Branevia.Sound
 
         public bool IgnoreTimescale = false;
 
-        internal SoundVariation()
-        {
-            _playCountHelper = new PlayCountHelper(MaxCountPerFrame);
-        }
-
         private bool _isFollowingTransform;
         private Transform _followTransform;
 
